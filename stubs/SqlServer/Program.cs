@@ -36,32 +36,44 @@ void Serve(TcpClient client)
         {
             var (type, data) = Receive(stream);
             var reply = new BinaryWriter(new MemoryStream());
-            if (type == 0x12)
-                reply.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
-            else if (type == 0x10)
-                LoginAck(reply);
-            else if (type == 0x01)
-                Run(connection, reply, Encoding.Unicode.GetString(data, BitConverter.ToInt32(data), data.Length - BitConverter.ToInt32(data)), []);
-            else if (type == 0x03)
+            try
             {
-                var request = new BinaryReader(new MemoryStream(data));
-                request.BaseStream.Position = request.ReadInt32() + 6;
-                var values = new List<(string Name, string Value)>();
-                while (request.BaseStream.Position < data.Length)
-                {
-                    var name = Encoding.Unicode.GetString(request.ReadBytes(request.ReadByte() * 2));
-                    request.ReadBytes(2);
-                    var maxLength = request.ReadUInt16();
-                    request.ReadBytes(5);
-                    values.Add((name, ReadText(request, maxLength)));
-                }
-                Run(connection, reply, values[0].Value, values.Skip(2));
+                Answer(connection, reply, type, data);
+            }
+            catch (Exception error)
+            {
+                Error(reply, error.Message);
             }
             Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
         }
     }
-    catch (EndOfStreamException)
+    catch (IOException)
     {
+    }
+}
+
+static void Answer(SqliteConnection connection, BinaryWriter reply, byte type, byte[] data)
+{
+    if (type == 0x12)
+        reply.Write(new byte[] { 0, 0, 11, 0, 6, 1, 0, 17, 0, 1, 0xFF, 16, 0, 0, 0, 0, 0, 2 });
+    else if (type == 0x10)
+        LoginAck(reply);
+    else if (type == 0x01)
+        Run(connection, reply, Encoding.Unicode.GetString(data.AsSpan(BitConverter.ToInt32(data))), []);
+    else if (type == 0x03)
+    {
+        var request = new BinaryReader(new MemoryStream(data));
+        request.BaseStream.Position = request.ReadInt32() + 6;
+        var values = new List<(string Name, string Value)>();
+        while (request.BaseStream.Position < data.Length)
+        {
+            var name = Encoding.Unicode.GetString(request.ReadBytes(request.ReadByte() * 2));
+            request.ReadBytes(2);
+            var maxLength = request.ReadUInt16();
+            request.ReadBytes(5);
+            values.Add((name, ReadText(request, maxLength)));
+        }
+        Run(connection, reply, values[0].Value, values.Skip(2));
     }
 }
 
@@ -121,6 +133,19 @@ static void WriteName(BinaryWriter reply, string name)
 {
     reply.Write((byte)name.Length);
     reply.Write(Encoding.Unicode.GetBytes(name));
+}
+
+static void Error(BinaryWriter reply, string message)
+{
+    reply.BaseStream.SetLength(0);
+    reply.Write((byte)0xAA);
+    reply.Write((ushort)(14 + message.Length * 2));
+    reply.Write(50000);
+    reply.Write(new byte[] { 1, 16 });
+    reply.Write((ushort)message.Length);
+    reply.Write(Encoding.Unicode.GetBytes(message));
+    reply.Write(new byte[6]);
+    Done(reply, 2, 0, 0);
 }
 
 static void Done(BinaryWriter reply, ushort status, ushort command, long count)
