@@ -64,16 +64,22 @@ static void Answer(SqliteConnection connection, BinaryWriter reply, byte type, b
     {
         var request = new BinaryReader(new MemoryStream(data));
         request.BaseStream.Position = request.ReadInt32() + 6;
-        var values = new List<(string Name, string Value)>();
+        var values = new List<(string Name, object Value)>();
         while (request.BaseStream.Position < data.Length)
         {
             var name = Encoding.Unicode.GetString(request.ReadBytes(request.ReadByte() * 2));
-            request.ReadBytes(2);
+            request.ReadByte();
+            if (request.ReadByte() == 0x26)
+            {
+                request.ReadByte();
+                values.Add((name, request.ReadByte() == 4 ? request.ReadInt32() : null));
+                continue;
+            }
             var maxLength = request.ReadUInt16();
             request.ReadBytes(5);
             values.Add((name, ReadText(request, maxLength)));
         }
-        Run(connection, reply, values[0].Value, values.Skip(2));
+        Run(connection, reply, (string)values[0].Value, values.Skip(2));
     }
 }
 
@@ -156,12 +162,12 @@ static void Done(BinaryWriter reply, ushort status, ushort command, long count)
     reply.Write(count);
 }
 
-static void Run(SqliteConnection connection, BinaryWriter reply, string sql, IEnumerable<(string Name, string Value)> values)
+static void Run(SqliteConnection connection, BinaryWriter reply, string sql, IEnumerable<(string Name, object Value)> values)
 {
     using var command = connection.CreateCommand();
     command.CommandText = Regex.Replace(sql, @"OUTPUT Inserted\.(\w+)(.*)", "$2 RETURNING $1", RegexOptions.Singleline);
     foreach (var (name, value) in values)
-        command.Parameters.AddWithValue(name, (object)value ?? DBNull.Value);
+        command.Parameters.AddWithValue(name, value ?? DBNull.Value);
     using var reader = command.ExecuteReader();
     var more = reader.Read();
     var types = Enumerable.Range(0, reader.FieldCount).Select(i => reader.GetDataTypeName(i).ToUpperInvariant()).Select(t => t.Contains("BIT") ? 0x68 : t.Contains("INT") ? 0x26 : 0xE7).ToArray();
