@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
+using System.Security.Cryptography;
 
 namespace Aspx
 {
@@ -29,11 +30,16 @@ namespace Aspx
             string Password = login_password.Text;
 
             connection.Open();
-            command = new SqlCommand("SELECT id FROM users WHERE email = @email AND password = @password AND admin = 0", connection);
+            command = new SqlCommand("SELECT id, password FROM users WHERE email = @email AND admin = 0", connection);
             command.Parameters.AddWithValue("@email", Email);
-            command.Parameters.AddWithValue("@password", Password);
             
-            object returnedUserID = command.ExecuteScalar();
+            object returnedUserID = null;
+            SqlDataReader dr = command.ExecuteReader();
+            while (dr.Read())
+            {
+                if (password.Verify(Password, dr["password"].ToString()))
+                    returnedUserID = dr["id"];
+            }
             if(returnedUserID != null)
             {
                 int UserID = (int) returnedUserID;
@@ -118,7 +124,7 @@ namespace Aspx
             command.Parameters.AddWithValue("@phone", Phone);
             command.Parameters.AddWithValue("@email", Email);
             command.Parameters.AddWithValue("@username", Username);
-            command.Parameters.AddWithValue("@password", Password);
+            command.Parameters.AddWithValue("@password", password.Hash(Password));
             command.Parameters.AddWithValue("@city", City ?? "");
             command.Parameters.AddWithValue("@address", Address);
             command.Parameters.AddWithValue("@gender", Gender);
@@ -136,6 +142,25 @@ namespace Aspx
             Session["user_id"] = newUserId;
             Response.Redirect("bill.aspx");
 
+        }
+    }
+
+    public class password
+    {
+        public static string Hash(string text)
+        {
+            Rfc2898DeriveBytes hash = new Rfc2898DeriveBytes(text, 16, 100000, HashAlgorithmName.SHA256);
+            return Convert.ToBase64String(hash.Salt) + ":" + Convert.ToBase64String(hash.GetBytes(32));
+        }
+
+        public static bool Verify(string text, string stored)
+        {
+            string[] parts = stored.Split(':');
+            if (parts.Length != 2)
+                return false;
+
+            Rfc2898DeriveBytes hash = new Rfc2898DeriveBytes(text, Convert.FromBase64String(parts[0]), 100000, HashAlgorithmName.SHA256);
+            return Convert.ToBase64String(hash.GetBytes(32)) == parts[1];
         }
     }
 }

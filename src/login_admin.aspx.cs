@@ -29,11 +29,16 @@ namespace Aspx
             string Password = login_password.Text;
 
             connection.Open();
-            command = new SqlCommand("SELECT id FROM users WHERE email = @email AND password = @password AND admin = 1", connection);
+            command = new SqlCommand("SELECT id, password FROM users WHERE email = @email AND admin = 1", connection);
             command.Parameters.AddWithValue("@email", Username);
-            command.Parameters.AddWithValue("@password", Password);
 
-            object returnedUserID = command.ExecuteScalar();
+            object returnedUserID = null;
+            SqlDataReader dr = command.ExecuteReader();
+            while (dr.Read())
+            {
+                if (password.Verify(Password, dr["password"].ToString()))
+                    returnedUserID = dr["id"];
+            }
             if (returnedUserID != null)
             {
                 int UserID = (int)returnedUserID;

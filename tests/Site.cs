@@ -6,13 +6,13 @@ namespace Tests;
 
 public sealed class Site : IDisposable
 {
-    readonly string database = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+    public static readonly string Database = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
     readonly Process process;
 
     public Site()
     {
         var start = new ProcessStartInfo("bash", [Path.Combine(AppContext.BaseDirectory, "../../../../start.sh")]);
-        start.Environment["DATABASE"] = database;
+        start.Environment["DATABASE"] = Database;
         process = Process.Start(start);
         for (var second = 0; second < 120; second++)
         {
@@ -33,7 +33,7 @@ public sealed class Site : IDisposable
     {
         Process.Start("kill", process.Id.ToString()).WaitForExit();
         process.WaitForExit();
-        File.Delete(database);
+        File.Delete(Database);
     }
 }
 

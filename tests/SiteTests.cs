@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace Tests;
@@ -25,6 +26,13 @@ public class SiteTests : IClassFixture<Site>
         else
             await browser.Post("login_username=" + email, "login_password=" + password, "login=");
         return browser;
+    }
+
+    static string Query(string sql)
+    {
+        using var database = new SqliteConnection("Data Source=" + Site.Database);
+        database.Open();
+        return new SqliteCommand(sql, database).ExecuteScalar()?.ToString();
     }
 
     static async Task LookUp(Browser browser, string phone, string expected)
@@ -73,6 +81,7 @@ public class SiteTests : IClassFixture<Site>
     {
         await Register("Hadi", "0911000003");
         Assert.Equal("/bill.aspx", (await Login("login.aspx", "0911000003@example.com", "secret")).Url);
+        Assert.DoesNotContain("secret", Query("SELECT password FROM users WHERE phone = '0911000003'"));
     }
 
     [Fact]
@@ -117,6 +126,7 @@ public class SiteTests : IClassFixture<Site>
         Assert.Equal("/dashboard.aspx", admin.Url);
         Assert.Contains("<td>Maya Maya</td><td>1500</td>", admin.Html);
         await LookUp(customer, "0911000009", ">1500 ل.س <");
+
     }
 
     [Fact]

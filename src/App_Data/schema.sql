@@ -20,4 +20,4 @@ CREATE TABLE bills (
     amount int
 );
 
-INSERT INTO users (first_name, last_name, email, username, password, admin) VALUES ('admin', 'admin', 'admin@example.com', 'admin', 'admin', 1);
+INSERT INTO users (first_name, last_name, email, username, password, admin) VALUES ('admin', 'admin', 'admin@example.com', 'admin', 'S292Wrnno5D3MhVpBqvmwA==:Ic5nfVEDr8qE75BaDjSI2b0sCfxlfKsOEWeQOOQlM2Y=', 1);
