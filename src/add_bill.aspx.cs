@@ -46,9 +46,9 @@ namespace Aspx
                 while (dr.Read())
                 {
                     string Fullname = dr["fullname"].ToString();
-                    int Amount = int.Parse(dr["amount"].ToString());
+                    string Amount = dr["amount"].ToString();
                     fullname_heading.InnerText = Fullname;
-                    amount_text.Text = Amount.ToString();
+                    amount_text.Text = Amount;
                 }
             }
             connection.Close();
@@ -61,7 +61,13 @@ namespace Aspx
 
             command = new SqlCommand("UPDATE bills SET amount = @amount WHERE user_id = " + userId, connection);
             command.Parameters.AddWithValue("@amount", amount_text.Text);
-            command.ExecuteNonQuery();
+            if (command.ExecuteNonQuery() == 0)
+            {
+                command = new SqlCommand("INSERT INTO bills (user_id, amount) SELECT id, @amount FROM users WHERE admin = 0 AND id = @user_id", connection);
+                command.Parameters.AddWithValue("@amount", amount_text.Text);
+                command.Parameters.AddWithValue("@user_id", userId);
+                command.ExecuteNonQuery();
+            }
 
             connection.Close();
             Response.Redirect("dashboard.aspx");

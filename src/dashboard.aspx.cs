@@ -37,7 +37,7 @@ namespace Aspx
             {
                 int id = int.Parse(dr["id"].ToString());
                 string fullName = dr["fullname"].ToString();
-                int amount = int.Parse(dr["amount"].ToString());
+                int amount = dr["amount"] == DBNull.Value ? 0 : int.Parse(dr["amount"].ToString());
                 users.Add(new user(id, amount, fullName));
             }
             connection.Close();

@@ -127,6 +127,15 @@ public class SiteTests : IClassFixture<Site>
         Assert.Contains("<td>Maya Maya</td><td>1500</td>", admin.Html);
         await LookUp(customer, "0911000009", ">1500 ل.س <");
 
+        customer = await Register("Yara", "0911000012");
+        Query("DELETE FROM bills WHERE user_id = (SELECT id FROM users WHERE phone = '0911000012')");
+        await admin.Open("dashboard.aspx");
+        await admin.Open(Regex.Match(admin.Html, "<td>Yara Yara</td><td>0</td><td><a href=\"(.*?)\"").Groups[1].Value);
+        Assert.Contains("<h1 id=\"fullname_heading\">Yara Yara</h1>", admin.Html);
+        Assert.DoesNotContain("value=", Regex.Match(admin.Html, "<input[^>]*amount_text[^>]*>").Value);
+        await admin.Post("amount_text=700", "save=");
+        Assert.Contains("<td>Yara Yara</td><td>700</td>", admin.Html);
+        await LookUp(customer, "0911000012", ">700 ل.س <");
     }
 
     [Fact]
