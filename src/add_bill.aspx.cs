@@ -36,6 +36,7 @@ namespace Aspx
             bool isAdmin = (bool) command.ExecuteScalar();
             if (!isAdmin)
             {
+                connection.Close();
                 Response.Redirect("bill.aspx");
             }
 

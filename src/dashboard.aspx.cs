@@ -26,6 +26,7 @@ namespace Aspx
             bool isAdmin = (bool)command.ExecuteScalar();
             if (!isAdmin)
             {
+                connection.Close();
                 Response.Redirect("bill.aspx");
             }
 

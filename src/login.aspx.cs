@@ -117,27 +117,34 @@ namespace Aspx
             
             string query = "INSERT INTO users (first_name, last_name, phone, email, username, password, city, address, gender, birth_date, job, nick_name) OUTPUT Inserted.ID VALUES(@first_name, @last_name, @phone, @email, @username, @password, @city, @address, @gender, @birth_date, @job, @nick_name)";
             
+            int newUserId;
             connection.Open();
-            command = new SqlCommand(query, connection);
-            command.Parameters.AddWithValue("@first_name", FirstName);
-            command.Parameters.AddWithValue("@last_name", LastName);
-            command.Parameters.AddWithValue("@phone", Phone);
-            command.Parameters.AddWithValue("@email", Email);
-            command.Parameters.AddWithValue("@username", Username);
-            command.Parameters.AddWithValue("@password", password.Hash(Password));
-            command.Parameters.AddWithValue("@city", City ?? "");
-            command.Parameters.AddWithValue("@address", Address);
-            command.Parameters.AddWithValue("@gender", Gender);
-            command.Parameters.AddWithValue("@birth_date", BirthDate);
-            command.Parameters.AddWithValue("@job", Job);
-            command.Parameters.AddWithValue("@nick_name", NickName);
+            try
+            {
+                command = new SqlCommand(query, connection);
+                command.Parameters.AddWithValue("@first_name", FirstName);
+                command.Parameters.AddWithValue("@last_name", LastName);
+                command.Parameters.AddWithValue("@phone", Phone);
+                command.Parameters.AddWithValue("@email", Email);
+                command.Parameters.AddWithValue("@username", Username);
+                command.Parameters.AddWithValue("@password", password.Hash(Password));
+                command.Parameters.AddWithValue("@city", City ?? "");
+                command.Parameters.AddWithValue("@address", Address);
+                command.Parameters.AddWithValue("@gender", Gender);
+                command.Parameters.AddWithValue("@birth_date", BirthDate);
+                command.Parameters.AddWithValue("@job", Job);
+                command.Parameters.AddWithValue("@nick_name", NickName);
             
-            int newUserId = (int) command.ExecuteScalar();
+                newUserId = (int) command.ExecuteScalar();
 
-            query = "INSERT INTO bills (user_id, amount) VALUES (" + newUserId + ", 0)";
-            command = new SqlCommand(query, connection);
-            command.ExecuteNonQuery();
-            connection.Close();
+                query = "INSERT INTO bills (user_id, amount) VALUES (" + newUserId + ", 0)";
+                command = new SqlCommand(query, connection);
+                command.ExecuteNonQuery();
+            }
+            finally
+            {
+                connection.Close();
+            }
 
             Session["user_id"] = newUserId;
             Response.Redirect("bill.aspx");
