@@ -156,8 +156,10 @@ namespace Aspx
     {
         public static string Hash(string text)
         {
-            Rfc2898DeriveBytes hash = new Rfc2898DeriveBytes(text, 16, 100000, HashAlgorithmName.SHA256);
-            return Convert.ToBase64String(hash.Salt) + ":" + Convert.ToBase64String(hash.GetBytes(32));
+            byte[] salt = new byte[16];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+                random.GetBytes(salt);
+            return Convert.ToBase64String(salt) + ":" + Derive(text, salt);
         }
 
         public static bool Verify(string text, string stored)
@@ -166,8 +168,13 @@ namespace Aspx
             if (parts.Length != 2)
                 return false;
 
-            Rfc2898DeriveBytes hash = new Rfc2898DeriveBytes(text, Convert.FromBase64String(parts[0]), 100000, HashAlgorithmName.SHA256);
-            return Convert.ToBase64String(hash.GetBytes(32)) == parts[1];
+            return Derive(text, Convert.FromBase64String(parts[0])) == parts[1];
+        }
+
+        static string Derive(string text, byte[] salt)
+        {
+            using (Rfc2898DeriveBytes hash = new Rfc2898DeriveBytes(text, salt, 100000, HashAlgorithmName.SHA256))
+                return Convert.ToBase64String(hash.GetBytes(32));
         }
     }
 }
