@@ -25,12 +25,12 @@ namespace Aspx
 
         protected void login_Click(object sender, EventArgs e)
         {            
-            string Username = login_username.Text;
+            string Email = login_username.Text;
             string Password = login_password.Text;
 
             connection.Open();
             command = new SqlCommand("SELECT id, password FROM users WHERE email = @email AND admin = 1", connection);
-            command.Parameters.AddWithValue("@email", Username);
+            command.Parameters.AddWithValue("@email", Email);
 
             object returnedUserID = null;
             SqlDataReader dr = command.ExecuteReader();
