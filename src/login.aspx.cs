@@ -33,13 +33,7 @@ namespace Aspx
             command = new SqlCommand("SELECT id, password FROM users WHERE email = @email AND admin = 0", connection);
             command.Parameters.AddWithValue("@email", Email);
             
-            object returnedUserID = null;
-            SqlDataReader dr = command.ExecuteReader();
-            while (dr.Read())
-            {
-                if (password.Verify(Password, dr["password"].ToString()))
-                    returnedUserID = dr["id"];
-            }
+            object returnedUserID = password.FindId(command, Password);
             if(returnedUserID != null)
             {
                 int UserID = (int) returnedUserID;
@@ -162,7 +156,19 @@ namespace Aspx
             return Convert.ToBase64String(salt) + ":" + Derive(text, salt);
         }
 
-        public static bool Verify(string text, string stored)
+        public static object FindId(SqlCommand command, string text)
+        {
+            object id = null;
+            SqlDataReader dr = command.ExecuteReader();
+            while (dr.Read())
+            {
+                if (Verify(text, dr["password"].ToString()))
+                    id = dr["id"];
+            }
+            return id;
+        }
+
+        static bool Verify(string text, string stored)
         {
             string[] parts = stored.Split(':');
             if (parts.Length != 2)

@@ -32,13 +32,7 @@ namespace Aspx
             command = new SqlCommand("SELECT id, password FROM users WHERE email = @email AND admin = 1", connection);
             command.Parameters.AddWithValue("@email", Email);
 
-            object returnedUserID = null;
-            SqlDataReader dr = command.ExecuteReader();
-            while (dr.Read())
-            {
-                if (password.Verify(Password, dr["password"].ToString()))
-                    returnedUserID = dr["id"];
-            }
+            object returnedUserID = password.FindId(command, Password);
             if (returnedUserID != null)
             {
                 int UserID = (int)returnedUserID;
